@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Net;
 
 var secret = Environment.GetEnvironmentVariable("GEOIP_SECRET");
-var rows = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ranges.csv")).Select(l => l.Split(','));
+var rows = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "ranges.csv")).Select(l => l.Split(',')).ToDictionary(r => IPNetwork.Parse(r[0]));
 var issued = new ConcurrentDictionary<string, bool>();
 var app = WebApplication.Create(args);
 
@@ -29,7 +29,7 @@ app.MapGet("/geoip/{ip}", (string ip, HttpRequest request) =>
         return Results.Unauthorized();
     }
 
-    var row = IPAddress.TryParse(ip, out var address) ? rows.FirstOrDefault(r => IPNetwork.Parse(r[0]).Contains(address)) : null;
+    var row = IPAddress.TryParse(ip, out var address) ? rows.FirstOrDefault(r => r.Key.Contains(address)).Value : null;
     return row == null ? Results.NotFound() : Results.Json(new
     {
         countryCode = row[1],
