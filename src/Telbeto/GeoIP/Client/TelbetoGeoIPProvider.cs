@@ -19,7 +19,7 @@ namespace Telbeto.GeoIP.Client
     public class TelbetoGeoIPProvider : IGeoIPProvider
     {
 
-        private readonly IHttpClientFactory? _httpClientFactory;
+        private readonly IHttpClientFactory _httpClientFactory;
 
         /// <summary>
         /// Initialize the client for the geoip provider
@@ -46,11 +46,11 @@ namespace Telbeto.GeoIP.Client
 
             // This name must match the one registered in AddGeoIPClient. Otherwise the factory
             // returns a client without that base address or token handler.
-            using var http = this._httpClientFactory?.CreateClient("TelbetoGeoIPProvider");
+            using var http = this._httpClientFactory.CreateClient("TelbetoGeoIPProvider");
 
             // The ip is a relative URI resolved against the base address. If the base lacks a
             // trailing slash, its last path segment is replaced.
-            var httpResponse = await http!.GetAsync(ip);
+            var httpResponse = await http.GetAsync(ip);
 
             if (!httpResponse.IsSuccessStatusCode)
             {
