@@ -28,7 +28,7 @@ namespace Microsoft.Extensions.DependencyInjection
             {
                 // A null Endpoint fails only when the client is first created, not during
                 // registration.
-                cli.BaseAddress = new System.Uri(configuration.Endpoint!);
+                cli.BaseAddress = new Uri(configuration.Endpoint!);
             })
             .AddIdpClientCredentialHandler(c =>
             {
